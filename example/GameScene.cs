@@ -201,7 +201,7 @@ public class GameScene
         rifle = Weapon("Rifle", hands.chest.gameObject, playerBullet, 30, 90, 0.1f);
         rifle.recoilPitch = new Vector2(-0.5f, -0.2f);
         rifle.recoilYaw = new Vector2(-0.3f, 0.3f);
-        sniper = Weapon("Sniper", hands.chest.gameObject, playerBullet, 5, 20, 1);
+        sniper = Weapon("Sniper", hands.chest.gameObject, playerBullet, 30, 90, 1);
         sniper.IsScopeAvailable = true;
         sniper.ScopePosition = Make("Scope", sniper.gameObject, new Vector3(0, 0.1f, 0)).transform;
         sniper.ScopeImage = Make("ScopeImage", ui, active: false);
