@@ -72,10 +72,15 @@ public static class Program
 
     /// <summary>
     /// A UI button or pointer event: the public method of that name on the scene's behaviour
-    /// that has it.
+    /// that has it; BigMap is the map button, which opens the big map's panel.
     /// </summary>
     private static bool Click(GameScene scene, string method)
     {
+        if (method == "BigMap")
+        {
+            scene.bigMapPanel.SetActive(true);
+            return true;
+        }
         foreach (MonoBehaviour behaviour in new MonoBehaviour[] { UIManager.Instance, scene.player, scene.bigMap })
         {
             System.Reflection.MethodInfo handler = behaviour.GetType().GetMethod(method);
