@@ -360,7 +360,7 @@ public class GameScene
     /// <summary>
     /// Sets a serialized field as the inspector does, private ones included.
     /// </summary>
-    public static void Set(object target, string field, object value)
+    private static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }

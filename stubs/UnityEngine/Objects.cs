@@ -21,7 +21,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o is not null && o.Alive;
         public static bool operator ==(Object a, Object b) => a ? ReferenceEquals(a, b) : !b;
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override string ToString() => name;
 
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) { }
@@ -118,8 +117,8 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag => gameObject.tag;
+        public override string name => gameObject.name;
         internal override bool Alive => !destroyed && gameObject.Alive;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();

@@ -8,8 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse }
-
     public struct RaycastHit
     {
         public Vector3 point;
@@ -81,7 +79,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 size = Vector3.one;
+        public Vector3 size = new Vector3(1, 1, 1);
         public Vector3 center;
 
         internal override void Core(out Vector3 min, out Vector3 max, out float radius)
@@ -123,10 +121,8 @@ namespace UnityEngine
         public float mass = 1;
         public Vector3 velocity;
         public bool isKinematic;
-        public bool useGravity = true;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
-            velocity += force / mass * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1);
+        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
 
         // A push away from the position that falls to zero at the radius.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
@@ -141,7 +137,7 @@ namespace UnityEngine
         internal void Step(float deltaTime)
         {
             if (isKinematic) return;
-            if (useGravity) velocity.y -= 9.81f * deltaTime;
+            velocity.y -= 9.81f * deltaTime;
             transform.position += velocity * deltaTime;
             float bottom = gameObject.components.OfType<Collider>().Where(c => c.enabled).Select(c => c.Bottom).DefaultIfEmpty(transform.position.y).Min();
             if (bottom >= 0) return;

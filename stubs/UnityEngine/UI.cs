@@ -14,9 +14,9 @@ namespace UnityEngine.UI
     public class Slider : Behaviour
     {
         float m_Value;
-        public float minValue = 0, maxValue = 1;
+        public float maxValue = 1;
 
-        public float value { get => m_Value; set => m_Value = Math.Clamp(value, minValue, maxValue); }
+        public float value { get => m_Value; set => m_Value = Math.Clamp(value, 0, maxValue); }
     }
 }
 
