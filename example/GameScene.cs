@@ -233,7 +233,6 @@ public class GameScene
 
         body = Soldier("AdvancedEnemy", new Vector3(-15, 0, 25));
         NavMeshAgent agent = body.AddComponent<NavMeshAgent>();
-        agent.speed = 2;
         agent.stoppingDistance = 2;
         advancedEnemy = body.AddComponent<AdvancedEnemyBehaviour>();
         advancedEnemy.empty = Make("Heading", body).transform;

@@ -294,6 +294,8 @@ public class AdvancedEnemyBehaviour : MonoBehaviour {
 			atDestination = true;
 			Idle();
 		}
+		// The agent's own position is set back to the body, which moves on its own.
+		agent.nextPosition = transform.position;
 	}
 		
 

@@ -109,6 +109,20 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void AdvancedEnemyWalksAllTheWayToWhereItHeardThePlayer()
+    {
+        Transform a = scene.advancedEnemy.transform;
+        scene.enemy.transform.position = new Vector3(0, 0, -150);
+        a.position = new Vector3(-45, 0, 0);
+        Run(0.5f);
+        Press("Fire1"); // noise 50 > distance 45, beyond the shoot radius of 40
+        Run(0.1f);
+        scene.player.transform.position = new Vector3(-150, 0, 0); // behind it and silent
+        Run(30);
+        Assert.InRange(Vector3.Distance(a.position, Vector3.zero), 1.5f, 2.5f);
+    }
+
+    [Fact]
     public void EnemyNeedsBothShootLimitsAndHearsNoiseOverDistance()
     {
         EnemyBehaviour e = scene.enemy;

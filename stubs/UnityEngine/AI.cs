@@ -18,15 +18,23 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0;
+        Vector3? m_Position;
+
+        public float remainingDistance => m_HasPath ? Vector3.Distance(nextPosition, m_Destination) : 0;
+
+        // The agent's own position. With updatePosition off it moves on by itself until it is set.
+        public Vector3 nextPosition
+        {
+            get { return updatePosition || m_Position == null ? transform.position : m_Position.Value; }
+            set { m_Position = value; }
+        }
 
         // One frame at speed along the line.
-        public Vector3 nextPosition =>
-            transform.position + (m_Destination - transform.position).normalized * Math.Min(speed * Time.deltaTime, remainingDistance);
-
         internal override void Tick(float deltaTime)
         {
-            if (m_HasPath && updatePosition && !isStopped) transform.position = nextPosition;
+            if (!m_HasPath || isStopped) return;
+            nextPosition += (m_Destination - nextPosition).normalized * Math.Min(speed * deltaTime, remainingDistance);
+            if (updatePosition) transform.position = nextPosition;
         }
     }
 }
