@@ -123,6 +123,7 @@ public class TPSCameraBehaviour : MonoBehaviour, IScopeNotifier
         {
             yaw = carTransform.eulerAngles.y;
             pitch = normalCarPitch;
+            lastCarRotation = carTransform.eulerAngles.y;
         }
         else
         {

@@ -20,6 +20,17 @@ public class WorldTests : SceneTest
         Assert.InRange(car.eulerAngles.y, 20, 40);
         Assert.Equal(8, Vector3.Distance(scene.playerCamera.transform.position, car.position), 2);
 
+        // A touch of the mouse after the camera has followed the car's turn moves it by the touch alone.
+        Input.SetAxis("Vertical", 0);
+        Input.SetAxis("Horizontal", 0);
+        Input.SetAxis("Mouse X", 1);
+        Run(1f / 60);
+        Input.SetAxis("Mouse X", 0);
+        Run(1);
+        Assert.Equal(car.eulerAngles.y + 1, scene.playerCamera.transform.eulerAngles.y, 1f);
+        Input.SetAxis("Vertical", 1);
+        Input.SetAxis("Horizontal", 1);
+
         // Out of the car, the same input walks the player and leaves the car braked.
         Press("Use");
         Assert.False(scene.player.IsDrivingCar);
