@@ -56,9 +56,9 @@ public class HelicopterBehaviour : MonoBehaviour, IGameNotifier {
 
         } else {
 
-            // The turn ends once eulerAngles.y, read in 0–360, differs from the recorded yaw by
-            // over 180°. The next leg is then measured from here.
-            if (Mathf.Abs(transform.eulerAngles.y - rotationY) > 180f) {
+            // The turn ends once the yaw has turned over 180° past the recorded yaw, counted across
+            // the wrap at 360°. The next leg is then measured from here.
+            if ((transform.eulerAngles.y - rotationY + 360f) % 360f > 180f) {
                 startPoint = transform.position;
                 canGoForward = true;
             }

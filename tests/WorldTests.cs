@@ -103,6 +103,18 @@ public class WorldTests : SceneTest
     }
 
     [Fact]
+    public void HelicopterFacingWestTurnsRightRoundAcrossTheWrap()
+    {
+        Transform heli = scene.helicopter.transform;
+        heli.rotation = Quaternion.Euler(0, 270, 0);
+        Run(9.8f);
+        // back along the first leg, eastward
+        Assert.InRange(heli.eulerAngles.y, 89, 91);
+        Assert.InRange(heli.position.x, -10, 0);
+        Assert.Equal(50, heli.position.z, 1f);
+    }
+
+    [Fact]
     public void MiniMapFollowsThePlayerAndPinsFarIcons()
     {
         Transform icon = scene.enemyIcon.transform, map = scene.miniMapCamera.transform;
