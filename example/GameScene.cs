@@ -128,7 +128,7 @@ public class GameScene
         Set(bigMap, "m_BigMapCamera", bigMapCamera);
         Set(bigMap, "m_MinMapSize", 100f);
         Set(bigMap, "m_MaxMapSize", 20f);
-        Set(bigMap, "m_Zoom", 20f);
+        Set(bigMap, "m_Zoom", 30f);
 
         wall = Make("Wall", position: new Vector3(0, 1.5f, -30));
         wall.AddComponent<BoxCollider>().size = new Vector3(10, 3, 1);

@@ -45,7 +45,7 @@ public class BigMap : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDr
     {
         if (m_BigMapCamera.orthographicSize > m_MaxMapSize)
         {
-            m_BigMapCamera.orthographicSize -= m_Zoom;
+            m_BigMapCamera.orthographicSize = Mathf.Max(m_BigMapCamera.orthographicSize - m_Zoom, m_MaxMapSize);
         }
     }
 
@@ -53,7 +53,7 @@ public class BigMap : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDr
     {
         if (m_BigMapCamera.orthographicSize < m_MinMapSize)
         {
-            m_BigMapCamera.orthographicSize += m_Zoom;
+            m_BigMapCamera.orthographicSize = Mathf.Min(m_BigMapCamera.orthographicSize + m_Zoom, m_MinMapSize);
         }
     }
 

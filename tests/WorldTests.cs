@@ -149,13 +149,14 @@ public class WorldTests : SceneTest
         Assert.Equal(100, cam.orthographicSize);
         scene.bigMap.OnZoomOutClick();
         Assert.Equal(100, cam.orthographicSize);
+        // steps of 30 stop at the closest size, 20, and zoom out from there
         for (int i = 0; i < 5; i++)
         {
             scene.bigMap.OnZoomInClick();
         }
         Assert.Equal(20, cam.orthographicSize);
         scene.bigMap.OnZoomOutClick();
-        Assert.Equal(40, cam.orthographicSize);
+        Assert.Equal(50, cam.orthographicSize);
 
         scene.bigMap.OnPointerDown(null);
         Input.SetAxis("Mouse X", 1);
