@@ -314,9 +314,8 @@ public class PlayerBehaviour : MonoBehaviour, IGameNotifier
             animator.SetBool(jumpingHash, true);
         }
 
-        // Jump state ends on the first grounded frame, so the flag set just above clears at once
-        // unless the hero has left the ground.
-        if (characterController.isGrounded && isJumping)
+        // Jump state ends on the first grounded frame after the jump frame.
+        else if (characterController.isGrounded && isJumping)
         {
             isJumping = false;
             animator.SetBool(jumpingHash, false);

@@ -36,7 +36,9 @@ public class PlayerTests : SceneTest
         Assert.Equal(15, p.Noise);
         Run(0.3f);
         Assert.True(p.transform.position.y > 1);
+        Assert.True(a.GetBool(Animator.StringToHash("IsJumping")));
         Run(1);
+        Assert.False(a.GetBool(Animator.StringToHash("IsJumping")));
 
         Press("Crouch");
         Assert.Equal(1.2f, c.height);
