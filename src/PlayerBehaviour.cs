@@ -199,7 +199,7 @@ public class PlayerBehaviour : MonoBehaviour, IGameNotifier
         {
             // Until the mission timer runs, speed is zeroed once so the walk blend does not keep
             // playing from the last input.
-            if (speed > 0)
+            if (speed != 0)
             {
                 speed = 0;
                 animator.SetFloat(turnHash, 0);
@@ -375,7 +375,7 @@ public class PlayerBehaviour : MonoBehaviour, IGameNotifier
         }
 
         // if gun has no bullets but you can reload
-        if (GetCurrentWeaponBehaviour().bulletsInMag <= 0 && GetCurrentWeaponBehaviour().availableBulletsCount > 0 && !isReloading && !usedReloadUI)
+        if (GetCurrentWeaponBehaviour().bulletsInMag <= 0 && GetCurrentWeaponBehaviour().bulletsAmount > 0 && !isReloading && !usedReloadUI)
         {
             usedReloadUI = true;
             inputController.ShowReloadUI();
@@ -489,7 +489,7 @@ public class PlayerBehaviour : MonoBehaviour, IGameNotifier
         }
 
         // while speed is not 0 than turn should not disturb walking straignt
-        else if(speed == -1 && speed == 1)
+        else if(speed == -1 || speed == 1)
         {
             if(turn <= -0.5f)
             {
