@@ -8,6 +8,7 @@ namespace UnityEngine.AI
     {
         Vector3 m_Destination;
         bool m_HasPath;
+        Vector3? m_Position;
         public bool updatePosition = true, updateRotation = true, isStopped;
         public float speed = 3.5f, stoppingDistance;
 
@@ -17,8 +18,6 @@ namespace UnityEngine.AI
             m_HasPath = true;
             return true;
         }
-
-        Vector3? m_Position;
 
         public float remainingDistance => m_HasPath ? Vector3.Distance(nextPosition, m_Destination) : 0;
 
